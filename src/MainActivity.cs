@@ -179,10 +179,9 @@ namespace obreto.Droid
             }
             else
             {
-                // This reads the "home" entry straight from the menu items, matched
-                // case-sensitively, rather than m_home_url. If there is no such entry,
-                // FirstOrDefault returns null and reading webviewUrl throws.
-                var web_url = lstObjs.menuItems.Where(c => c.code == "home").FirstOrDefault().webviewUrl;
+                // The home URL is the one menuControl kept from the "home" entry, whose code is
+                // matched in lower case.
+                var web_url = m_home_url;
                 mWebview = new cm_Webview(web_url, drawer);
             }
 
