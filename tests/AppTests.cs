@@ -178,7 +178,6 @@ namespace obreto.Tests
             Do("link https://www.school.example/other.aspx");
             Do("back");
             Assert.True(Device.WaitFor(() => Count("page load https://www.school.example/home.aspx") == 2));
-            Do("screen");
             Do("back");
             Saw("app moved to the background");
         }

@@ -51,7 +51,7 @@ namespace Android.App
     }
     public class AlertDialog : Dialog { }
 
-    public enum DownloadVisibility { Visible, VisibleNotifyCompleted }
+    public enum DownloadVisibility { VisibleNotifyCompleted = 1 }
     public class DownloadManager : Java.Lang.Object
     {
         public long Enqueue(Request request)

@@ -12,7 +12,7 @@ using Host;
 
 namespace Xamarin.Essentials
 {
-    public enum NetworkAccess { Unknown, None, Local, ConstrainedInternet, Internet }
+    public enum NetworkAccess { None = 1, Internet = 4 }
 
     public static class Connectivity
     {
@@ -115,7 +115,7 @@ namespace FFImageLoading.Extensions
 
 namespace FFImageLoading.Work
 {
-    public enum ImageSource { Filepath, Url, CompiledResource }
+    public enum ImageSource { Filepath, CompiledResource = 3 }
 
     public class TaskParameter
     {
