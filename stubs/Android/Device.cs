@@ -79,7 +79,7 @@ namespace Host
         {
             if (Thread.CurrentThread == uiThread) return work();
             var done = new TaskCompletionSource<T>();
-            queue.Add(() => { try { done.SetResult(work()); } catch (Exception e) { done.SetException(e); } });
+            Post(() => { try { done.SetResult(work()); } catch (Exception e) { done.SetException(e); } });
             return done.Task.GetAwaiter().GetResult();
         }
 

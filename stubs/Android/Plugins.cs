@@ -25,18 +25,21 @@ namespace Xamarin.Essentials
         static readonly object gate = new();
         static string StorePath => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "secure_storage.json");
 
+        static Dictionary<string, string> Read() =>
+            File.Exists(StorePath) ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(StorePath)) : new();
+
         static T Change<T>(Func<Dictionary<string, string>, T> change)
         {
             lock (gate)
             {
-                var keys = File.Exists(StorePath) ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(StorePath)) : new();
+                var keys = Read();
                 var result = change(keys);
                 File.WriteAllText(StorePath, JsonSerializer.Serialize(keys));
                 return result;
             }
         }
 
-        public static Task<string> GetAsync(string key) => Task.FromResult(Change(keys => keys.GetValueOrDefault(key)));
+        public static Task<string> GetAsync(string key) { lock (gate) return Task.FromResult(Read().GetValueOrDefault(key)); }
         public static Task SetAsync(string key, string value) => Task.FromResult(Change(keys => keys[key] = value));
         public static bool Remove(string key) => Change(keys => keys.Remove(key));
     }

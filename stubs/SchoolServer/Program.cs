@@ -12,8 +12,9 @@ public static class SchoolServer
 {
     public static void Main(string[] args)
     {
-        Start(args.FirstOrDefault() ?? "http://127.0.0.1:5080/");
-        Console.WriteLine("school server listening on " + (args.FirstOrDefault() ?? "http://127.0.0.1:5080/"));
+        var prefix = args.FirstOrDefault() ?? "http://127.0.0.1:5080/";
+        Start(prefix);
+        Console.WriteLine("school server listening on " + prefix);
         Thread.Sleep(Timeout.Infinite);
     }
 
