@@ -213,7 +213,7 @@ namespace obreto.Droid
                         case "logout":
                             var logout_item = navigationView.Menu.FindItem(Resource.Id.nav_logout);
                             logout_item.SetVisible(true);
-                            logout_item.SetTitle(entry.name);
+                            logout_item.SetTitle(lstObjs.userName.ToLower() == "guest" ? "Login" : entry.name);
                             break;
                         case "news":
                             var item_news = navigationView.Menu.FindItem(Resource.Id.nav_news);
@@ -332,12 +332,13 @@ namespace obreto.Droid
         public override void OnBackPressed()
         {
             // Back on any page other than home.aspx starts a new MainActivity, which reloads the
-            // start or home page. On the home page the task moves to the background instead of
-            // finishing, so the activity stays alive. mWebview is the fragment shown last, and its
-            // Url is read directly.
+            // start or home page, and finishes this one. On the home page the task moves to the
+            // background instead of finishing, so the activity stays alive. mWebview is the
+            // fragment shown last, and its Url is read directly.
             if (!mWebview.Webview.Url.ToLower().Contains("home.aspx"))
             {
                 StartActivity(typeof(MainActivity));
+                Finish();
                 OverridePendingTransition(Resource.Animation.Enter_Fade, Resource.Animation.Exit_Fade);
             }
             else

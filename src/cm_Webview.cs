@@ -97,6 +97,8 @@ namespace obreto.Droid
             btnNav.LayoutParameters = props;
             btnNav.Click += delegate
             {
+                if (_drawer == null)
+                    _drawer = Activity.FindViewById<DrawerLayout>(Resource.Id.drawer_layout);
                 if (_drawer.IsDrawerOpen(grvty))
                     _drawer.CloseDrawer(grvty);
                 else
@@ -140,7 +142,7 @@ namespace obreto.Droid
                 oauthToken = await SecureStorage.GetAsync("oauth_token");
             }).ContinueWith(fn =>
             {
-                Activity.RunOnUiThread(() =>
+                Activity?.RunOnUiThread(() =>
                 {
                     var authorization = "Basic " + oauthToken;
                     IDictionary<string, string> headers = new Dictionary<string, string>();
@@ -179,8 +181,8 @@ namespace obreto.Droid
                         break;
                     case 2:
                         Intent myIntent = new Intent(Android.Content.Intent.ActionSend);
-                        myIntent.SetType("image/jpeg");
-                        myIntent.PutExtra(Android.Content.Intent.ExtraStream, Android.Net.Uri.Parse(result));
+                        myIntent.SetType("text/plain");
+                        myIntent.PutExtra(Android.Content.Intent.ExtraText, result);
                         StartActivity(Intent.CreateChooser(myIntent, "Share Image"));
                         break;
                     default:

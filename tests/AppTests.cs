@@ -178,6 +178,7 @@ namespace obreto.Tests
             Do("link https://www.school.example/other.aspx");
             Do("back");
             Assert.True(Device.WaitFor(() => Count("page load https://www.school.example/home.aspx") == 2));
+            Assert.Single(Device.Stack);
             Do("back");
             Saw("app moved to the background");
         }
@@ -221,7 +222,7 @@ namespace obreto.Tests
             Do("choose Save");
             Saw("download: https://www.school.example/photos/trip.jpg");
             Do("choose Share");
-            Saw("android.intent.action.SEND image/jpeg android.intent.extra.STREAM=[https://www.school.example/photos/trip.jpg]");
+            Saw("android.intent.action.SEND text/plain android.intent.extra.TEXT=[https://www.school.example/photos/trip.jpg]");
             Do("hold trip.jpg");
             Do("choose Save");
             Saw("toast: Sorry.. Something Went Wrong.");

@@ -90,7 +90,7 @@ namespace Android.Content
         public const string ActionSend = "android.intent.action.SEND";
         public const string ActionGetContent = "android.intent.action.GET_CONTENT";
         public const string CategoryOpenable = "android.intent.category.OPENABLE";
-        public const string ExtraStream = "android.intent.extra.STREAM";
+        public const string ExtraText = "android.intent.extra.TEXT";
         readonly string action;
         string type;
         readonly List<string> categories = new();
@@ -101,6 +101,7 @@ namespace Android.Content
         public Intent AddCategory(string category) { categories.Add(category); return this; }
         public Intent SetType(string type) { this.type = type; return this; }
         public Intent PutExtra(string name, Java.Lang.Object value) { Extras[name] = value; return this; }
+        public Intent PutExtra(string name, string value) { Extras[name] = value; return this; }
         public static Intent CreateChooser(Intent target, string title)
         {
             var chooser = new Intent("android.intent.action.CHOOSER");
