@@ -23,7 +23,7 @@ namespace obreto.Droid
             base.OnCreate();
             // Channels exist from API 26 (Android 8.0); the id and name are set before Initialize
             // so the default channel is created with them.
-            if ((int)Android.OS.Build.VERSION.SdkInt >= 26)
+            if (Android.OS.Build.VERSION.SdkInt >= BuildVersionCodes.O)
             {
                 FirebasePushNotificationManager.DefaultNotificationChannelId = "FirebasePushNotificationChannel";
                 FirebasePushNotificationManager.DefaultNotificationChannelName = "General";

@@ -91,9 +91,8 @@ namespace obreto.Droid
                 {
                     Android.Net.Uri uri = Android.Net.Uri.Parse(url);
                     Intent intent = new Intent(Intent.ActionView, uri);
-                    var PackageManager = context.PackageManager;
                     //Check if the required application is installed
-                    if (isPackageInstalled("us.zoom.videomeetings", PackageManager))
+                    if (isPackageInstalled("us.zoom.videomeetings", context.PackageManager))
                     {
                         //Start your activity if the app is installed
                         context.StartActivity(intent);
@@ -107,9 +106,8 @@ namespace obreto.Droid
                 {
                     Android.Net.Uri uri = Android.Net.Uri.Parse(url);
                     Intent intent = new Intent(Intent.ActionView, uri);
-                    var PackageManager = context.PackageManager;
                     //Check if the required application is installed
-                    if (isPackageInstalled("com.microsoft.teams", PackageManager))
+                    if (isPackageInstalled("com.microsoft.teams", context.PackageManager))
                     {
                         //Start your activity if the app is installed
                         context.StartActivity(intent);
@@ -141,9 +139,8 @@ namespace obreto.Droid
                 {
                     Android.Net.Uri uri = Android.Net.Uri.Parse(request.Url.ToString());
                     Intent intent = new Intent(Intent.ActionView, uri);
-                    var PackageManager = context.PackageManager;
                     //Check if the required application is installed
-                    if (isPackageInstalled("us.zoom.videomeetings", PackageManager))
+                    if (isPackageInstalled("us.zoom.videomeetings", context.PackageManager))
                     {
                         //Start your activity if the app is installed
                         context.StartActivity(intent);
@@ -155,9 +152,8 @@ namespace obreto.Droid
                 {
                     Android.Net.Uri uri = Android.Net.Uri.Parse(request.Url.ToString());
                     Intent intent = new Intent(Intent.ActionView, uri);
-                    var PackageManager = context.PackageManager;
                     //Check if the required application is installed
-                    if (isPackageInstalled("com.microsoft.teams", PackageManager))
+                    if (isPackageInstalled("com.microsoft.teams", context.PackageManager))
                     {
                         //Start your activity if the app is installed
                         context.StartActivity(intent);

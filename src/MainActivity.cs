@@ -181,8 +181,7 @@ namespace obreto.Droid
             {
                 // The home URL is the one menuControl kept from the "home" entry, whose code is
                 // matched in lower case.
-                var web_url = m_home_url;
-                mWebview = new cm_Webview(web_url, drawer);
+                mWebview = new cm_Webview(m_home_url, drawer);
             }
 
         }
@@ -349,7 +348,6 @@ namespace obreto.Droid
 
         public override bool OnOptionsItemSelected(IMenuItem item)
         {
-            int id = item.ItemId;
             return base.OnOptionsItemSelected(item);
         }
 

@@ -54,7 +54,7 @@ namespace obreto.Droid
                 {
                     return;
                 }
-                mUploadMessage.OnReceiveValue(WebChromeClient.FileChooserParams.ParseResult(System.Convert.ToInt32(resultCode), data));
+                mUploadMessage.OnReceiveValue(WebChromeClient.FileChooserParams.ParseResult(resultCode, data));
                 mUploadMessage = null;
             }
             base.OnActivityResult(requestCode, resultCode, data);
@@ -92,7 +92,7 @@ namespace obreto.Droid
             baseLayout.SetBackgroundColor(Color.ParseColor(dSchool.colorLaunchBgStart));
 
             FloatingActionButton btnNav = view.FindViewById<FloatingActionButton>(Resource.Id.btn_open_drawer);
-            RelativeLayout.LayoutParams props = new RelativeLayout.LayoutParams(-2, -2);
+            RelativeLayout.LayoutParams props = new RelativeLayout.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent);
             props.AddRule(lr);
             btnNav.LayoutParameters = props;
             btnNav.Click += delegate

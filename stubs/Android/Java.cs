@@ -32,7 +32,7 @@ namespace Android.Runtime
 namespace Android.OS
 {
     public class Bundle : Java.Lang.Object { }
-    public enum BuildVersionCodes { Q = 29 }
+    public enum BuildVersionCodes { O = 26, Q = 29 }
     public static class Build
     {
         public static class VERSION { public static BuildVersionCodes SdkInt => BuildVersionCodes.Q; }
