@@ -51,10 +51,10 @@ namespace obreto.Droid
     /// Decides which links leave the WebView. Both ShouldOverrideUrlLoading overloads carry the
     /// same rules in the same order, so a change to one must be made in the other.
     /// </summary>
-    public class custom_webview : WebViewClient
+    public class DroidWebClient : WebViewClient
     {
         private Context context;
-        public custom_webview(Context context)
+        public DroidWebClient(Context context)
         {
             this.context = context;
         }

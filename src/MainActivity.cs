@@ -33,7 +33,7 @@ namespace obreto.Droid
         private cm_Webview mWebview;
         public static MainActivity Instance;
 
-        tbl_user_info lstObjs;
+        tbl_user_info userInfo;
         private NavigationView navigationView;
 
         string
@@ -56,8 +56,8 @@ namespace obreto.Droid
         m_my_messages_url,
         m_contact_us_url;
 
-        int grvty;
-        LayoutDirection LDirection;
+        int gravity;
+        LayoutDirection layoutDirection;
         tbl_school_info dSchool;
         DBRepository dBRepository;
 
@@ -84,17 +84,17 @@ namespace obreto.Droid
             SetContentView(Resource.Layout.activity_nav);
 
             // Only the exact culture "ar-AE" gets right-to-left layout and the end-side drawer.
-            // Every other value gets left-to-right and the start side. grvty is reused by every
+            // Every other value gets left-to-right and the start side. gravity is reused by every
             // CloseDrawer call, so the drawer closes from the same edge it was attached to.
             if(dBRepository.GetUserInfo().defaultCulture == "ar-AE")
             {
-                grvty = Android.Support.V4.View.GravityCompat.End;
-                LDirection = Android.Views.LayoutDirection.Rtl;
+                gravity = Android.Support.V4.View.GravityCompat.End;
+                layoutDirection = Android.Views.LayoutDirection.Rtl;
             }
             else
             {
-                grvty = Android.Support.V4.View.GravityCompat.Start;
-                LDirection = Android.Views.LayoutDirection.Ltr;
+                gravity = Android.Support.V4.View.GravityCompat.Start;
+                layoutDirection = Android.Views.LayoutDirection.Ltr;
             }
 
             // This layout replaces the one set above. All FindViewById lookups below resolve
@@ -105,8 +105,8 @@ namespace obreto.Droid
             // The drawer is as wide as its content and fills the height. The gravity set next
             // decides which edge it slides from.
             DrawerLayout.LayoutParams lparams = new DrawerLayout.LayoutParams(DrawerLayout.LayoutParams.WrapContent, DrawerLayout.LayoutParams.MatchParent);
-            lparams.LayoutDirection = LDirection;
-            lparams.Gravity = grvty;
+            lparams.LayoutDirection = layoutDirection;
+            lparams.Gravity = gravity;
 
             navigationView = FindViewById<NavigationView>(Resource.Id.nav_view);
 
@@ -129,9 +129,9 @@ namespace obreto.Droid
             };
 
 
-            Android.Content.Res.ColorStateList myList = new Android.Content.Res.ColorStateList(states, colors);
+            Android.Content.Res.ColorStateList menuTextColors = new Android.Content.Res.ColorStateList(states, colors);
 
-            navigationView.ItemTextColor = myList;
+            navigationView.ItemTextColor = menuTextColors;
 
 
             navigationView.LayoutParameters = lparams;
@@ -141,18 +141,18 @@ namespace obreto.Droid
 
             mFragmentContainer = FindViewById<FrameLayout>(Resource.Id.fragment_container);
 
-            // lstObjs must be set before menuControl and loadUrl, because both read it.
-            lstObjs = dBRepository.GetUserInfo();
+            // userInfo must be set before menuControl and loadUrl, because both read it.
+            userInfo = dBRepository.GetUserInfo();
 
             // The user's name and subtitle are appended to whatever text the header layout already
             // holds, so any label there stays as a prefix.
-            navigationView.GetHeaderView(0).FindViewById<TextView>(Resource.Id.titleimg).Text = (navigationView.GetHeaderView(0).FindViewById<TextView>(Resource.Id.titleimg).Text+lstObjs.fullName);
-            navigationView.GetHeaderView(0).FindViewById<TextView>(Resource.Id.subtitle).Text= (navigationView.GetHeaderView(0).FindViewById<TextView>(Resource.Id.subtitle).Text+lstObjs.profileSubTitle);
+            navigationView.GetHeaderView(0).FindViewById<TextView>(Resource.Id.titleimg).Text = (navigationView.GetHeaderView(0).FindViewById<TextView>(Resource.Id.titleimg).Text+userInfo.fullName);
+            navigationView.GetHeaderView(0).FindViewById<TextView>(Resource.Id.subtitle).Text= (navigationView.GetHeaderView(0).FindViewById<TextView>(Resource.Id.subtitle).Text+userInfo.profileSubTitle);
             ImageView imageView = navigationView.GetHeaderView(0).FindViewById<ImageView>(Resource.Id.imageView);
 
             // Both placeholders are compiled drawables named "loading" and "notfound". The error
             // placeholder is shown when the photo URL fails to load.
-            ImageService.Instance.LoadUrl(lstObjs.photo)
+            ImageService.Instance.LoadUrl(userInfo.photo)
                 .LoadingPlaceholder("loading", FFImageLoading.Work.ImageSource.CompiledResource)
                 .ErrorPlaceholder("notfound", FFImageLoading.Work.ImageSource.CompiledResource)
                 .Into(imageView);
@@ -189,7 +189,7 @@ namespace obreto.Droid
         {
             // A guest only sees the logout item relabelled as Login. Selecting it still takes the
             // nav_logout branch, which removes the token and opens LoginActivity.
-            if(lstObjs.userName.ToLower()=="guest")
+            if(userInfo.userName.ToLower()=="guest")
             {
                 navigationView.Menu.FindItem(Resource.Id.nav_logout).SetTitle("Login");
             }
@@ -197,9 +197,9 @@ namespace obreto.Droid
             // A menu item becomes visible only when the account's list contains its code. Codes
             // are compared in lower case, and unknown codes are ignored. If a code appears twice,
             // the later entry's title and URL win. A page with no entry keeps a null URL field.
-            if (lstObjs.menuItems != null)
+            if (userInfo.menuItems != null)
             {
-                foreach (var entry in lstObjs.menuItems)
+                foreach (var entry in userInfo.menuItems)
                 {
                     switch (entry.code.ToLower())
                     {
@@ -212,7 +212,7 @@ namespace obreto.Droid
                         case "logout":
                             var logout_item = navigationView.Menu.FindItem(Resource.Id.nav_logout);
                             logout_item.SetVisible(true);
-                            logout_item.SetTitle(lstObjs.userName.ToLower() == "guest" ? "Login" : entry.name);
+                            logout_item.SetTitle(userInfo.userName.ToLower() == "guest" ? "Login" : entry.name);
                             break;
                         case "news":
                             var item_news = navigationView.Menu.FindItem(Resource.Id.nav_news);
@@ -370,96 +370,96 @@ namespace obreto.Droid
                     System.Console.Write(m_home_url);
                     mWebview = new cm_Webview(m_home_url, drawer);
                     ShowFragment(mWebview);
-                    drawer.CloseDrawer(grvty);
+                    drawer.CloseDrawer(gravity);
                     return true;
                 case Resource.Id.nav_news:
                     mWebview = new cm_Webview(m_news_url, drawer);
                     ShowFragment(mWebview);
-                    drawer.CloseDrawer(grvty);
+                    drawer.CloseDrawer(gravity);
                     return true;
                 case Resource.Id.nav_announcements:
                     mWebview = new cm_Webview(m_announcements_url, drawer);
                     ShowFragment(mWebview);
-                    drawer.CloseDrawer(grvty);
+                    drawer.CloseDrawer(gravity);
                     return true;
                 case Resource.Id.nav_calendar:
                     mWebview = new cm_Webview(m_calendar_url, drawer);
                     ShowFragment(mWebview);
-                    drawer.CloseDrawer(grvty);
+                    drawer.CloseDrawer(gravity);
                     return true;
                 case Resource.Id.nav_assessment_schedule:
                     mWebview = new cm_Webview(m_assessment_schedule_url, drawer);
                     ShowFragment(mWebview);
-                    drawer.CloseDrawer(grvty);
+                    drawer.CloseDrawer(gravity);
                     return true;
                 case Resource.Id.nav_assessments:
                     mWebview = new cm_Webview(m_assessments_url, drawer);
                     ShowFragment(mWebview);
-                    drawer.CloseDrawer(grvty);
+                    drawer.CloseDrawer(gravity);
                     return true;
                 case Resource.Id.nav_assignments:
                     mWebview = new cm_Webview(m_assignments_url, drawer);
                     ShowFragment(mWebview);
-                    drawer.CloseDrawer(grvty);
+                    drawer.CloseDrawer(gravity);
                     return true;
                 case Resource.Id.nav_lesson_plan:
                     mWebview = new cm_Webview(m_lesson_plan_url, drawer);
                     ShowFragment(mWebview);
-                    drawer.CloseDrawer(grvty);
+                    drawer.CloseDrawer(gravity);
                     return true;
                 case Resource.Id.nav_conduct_attendance:
                     mWebview = new cm_Webview(m_conduct_attendance_url, drawer);
                     ShowFragment(mWebview);
-                    drawer.CloseDrawer(grvty);
+                    drawer.CloseDrawer(gravity);
                     return true;
                 case Resource.Id.nav_timetable:
                     mWebview = new cm_Webview(m_timetable_url, drawer);
                     ShowFragment(mWebview);
-                    drawer.CloseDrawer(grvty);
+                    drawer.CloseDrawer(gravity);
                     return true;
                 case Resource.Id.nav_online_resources:
                     mWebview = new cm_Webview(m_online_resources_url, drawer);
                     ShowFragment(mWebview);
-                    drawer.CloseDrawer(grvty);
+                    drawer.CloseDrawer(gravity);
                     return true;
                 case Resource.Id.nav_financial_statement:
                     mWebview = new cm_Webview(m_financial_statement_url, drawer);
                     ShowFragment(mWebview);
-                    drawer.CloseDrawer(grvty);
+                    drawer.CloseDrawer(gravity);
                     return true;
                 case Resource.Id.nav_settings:
                     mWebview = new cm_Webview(m_settings_url, drawer);
                     ShowFragment(mWebview);
-                    drawer.CloseDrawer(grvty);
+                    drawer.CloseDrawer(gravity);
                     return true;
                 case Resource.Id.nav_report_card:
                     mWebview = new cm_Webview(m_report_card_url, drawer);
                     ShowFragment(mWebview);
-                    drawer.CloseDrawer(grvty);
+                    drawer.CloseDrawer(gravity);
                     return true;
                 case Resource.Id.nav_student_diary:
                     mWebview = new cm_Webview(m_student_diary_url, drawer);
                     ShowFragment(mWebview);
-                    drawer.CloseDrawer(grvty);
+                    drawer.CloseDrawer(gravity);
                     return true;
                 case Resource.Id.nav_surveys:
                     mWebview = new cm_Webview(m_surveys_url, drawer);
                     ShowFragment(mWebview);
-                    drawer.CloseDrawer(grvty);
+                    drawer.CloseDrawer(gravity);
                     return true;
                 case Resource.Id.nav_mymessages:
                     mWebview = new cm_Webview(m_my_messages_url, drawer);
                     ShowFragment(mWebview);
-                    drawer.CloseDrawer(grvty);
+                    drawer.CloseDrawer(gravity);
                     return true;
                 case Resource.Id.nav_contact_us:
                     mWebview = new cm_Webview(m_contact_us_url, drawer);
                     ShowFragment(mWebview);
-                    drawer.CloseDrawer(grvty);
+                    drawer.CloseDrawer(gravity);
                     return true;
             }
             // Any unmatched item still closes the drawer and is reported as handled.
-            drawer.CloseDrawer(grvty);
+            drawer.CloseDrawer(gravity);
             return true;
         }
 

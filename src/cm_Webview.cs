@@ -66,8 +66,8 @@ namespace obreto.Droid
             Android.Manifest.Permission.WriteExternalStorage,
             Android.Manifest.Permission.Camera
         };
-        int grvty;
-        LayoutRules lr;
+        int gravity;
+        LayoutRules layoutRule;
         View view;
         tbl_school_info dSchool;
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
@@ -78,13 +78,13 @@ namespace obreto.Droid
             var _db = new DBRepository();
             if (_db.GetUserInfo().defaultCulture == "ar-AE")
             {
-                grvty = (int)GravityFlags.End;
-                lr = LayoutRules.AlignParentRight;
+                gravity = (int)GravityFlags.End;
+                layoutRule = LayoutRules.AlignParentRight;
             }
             else
             {
-                grvty = (int)GravityFlags.Start;
-                lr = LayoutRules.AlignParentLeft;
+                gravity = (int)GravityFlags.Start;
+                layoutRule = LayoutRules.AlignParentLeft;
             }
             dSchool = _db.GetSchoolDetails();
 
@@ -93,16 +93,16 @@ namespace obreto.Droid
 
             FloatingActionButton btnNav = view.FindViewById<FloatingActionButton>(Resource.Id.btn_open_drawer);
             RelativeLayout.LayoutParams props = new RelativeLayout.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent);
-            props.AddRule(lr);
+            props.AddRule(layoutRule);
             btnNav.LayoutParameters = props;
             btnNav.Click += delegate
             {
                 if (_drawer == null)
                     _drawer = Activity.FindViewById<DrawerLayout>(Resource.Id.drawer_layout);
-                if (_drawer.IsDrawerOpen(grvty))
-                    _drawer.CloseDrawer(grvty);
+                if (_drawer.IsDrawerOpen(gravity))
+                    _drawer.CloseDrawer(gravity);
                 else
-                    _drawer.OpenDrawer(grvty);
+                    _drawer.OpenDrawer(gravity);
             };
 
             if (ContextCompat.CheckSelfPermission(Activity, Android.Manifest.Permission.WriteExternalStorage)
@@ -116,7 +116,7 @@ namespace obreto.Droid
                 
                 ActivityCompat.RequestPermissions(Activity, PERMISSIONS_STORAGE, REQUEST_EXTERNAL_STORAGE);
             }
-            FileChooserWebChromeClient lpcwebview = new FileChooserWebChromeClient(((uploadMsg, acceptType, capture) => 
+            FileChooserWebChromeClient chromeClient = new FileChooserWebChromeClient(((uploadMsg, acceptType, capture) => 
             {
                 mUploadMessage = uploadMsg;
                 Intent i = new Intent(Intent.ActionGetContent);
@@ -125,9 +125,9 @@ namespace obreto.Droid
                 StartActivityForResult(Intent.CreateChooser(i, "File Chooser"), FILECHOOSER_RESULTCODE);
             }));
             Webview = view.FindViewById<WebView>(Resource.Id.webview);
-            Webview.SetWebChromeClient(lpcwebview);
+            Webview.SetWebChromeClient(chromeClient);
             Webview.SetBackgroundColor(Color.Transparent);
-            WebViewClient client = new custom_webview(Activity);
+            WebViewClient client = new DroidWebClient(Activity);
             Webview.SetWebViewClient(client);
             WebSettings settings = Webview.Settings;
             settings.JavaScriptEnabled = true;
@@ -180,10 +180,10 @@ namespace obreto.Droid
                         downloadManager.Enqueue(request);
                         break;
                     case 2:
-                        Intent myIntent = new Intent(Android.Content.Intent.ActionSend);
-                        myIntent.SetType("text/plain");
-                        myIntent.PutExtra(Android.Content.Intent.ExtraText, result);
-                        StartActivity(Intent.CreateChooser(myIntent, "Share Image"));
+                        Intent shareIntent = new Intent(Android.Content.Intent.ActionSend);
+                        shareIntent.SetType("text/plain");
+                        shareIntent.PutExtra(Android.Content.Intent.ExtraText, result);
+                        StartActivity(Intent.CreateChooser(shareIntent, "Share Image"));
                         break;
                     default:
                         break;
