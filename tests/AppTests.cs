@@ -58,6 +58,7 @@ namespace obreto.Tests
             Launch();
             Saw("notification channel FirebasePushNotificationChannel \"General\"");
             Saw("screen InitialActivity");
+            Shows<LoginActivity>();
         }
 
         [Fact]
@@ -76,6 +77,7 @@ namespace obreto.Tests
             var data = SignIn("sara", "sara-2026");
             Launch(data);
             Shows<MainActivity>();
+            Saw("page load https://www.school.example/home.aspx");
             Assert.False(Device.Saw("screen LoginActivity"));
         }
 
